@@ -123,7 +123,8 @@ namespace UnityEngine.Purchasing
     public static class UnityPurchasing
     {
         /// <summary>
-        /// The products the store sells, by ID, as the host gives them; others are not available.
+        /// The products the store sells, as the host gives them, each under the last part of its
+        /// ID (the part after a dot); the builder's other products are not available.
         /// </summary>
         public static Dictionary<string, ProductMetadata> catalog = new Dictionary<string, ProductMetadata>();
 
@@ -139,9 +140,9 @@ namespace UnityEngine.Purchasing
         /// For tests only: the payment goes through, the product gets its receipt and is handed to
         /// the game.
         /// </summary>
-        public static void CompletePurchase(string id)
+        public static void CompletePurchase(string key)
         {
-            Product product = store.products.WithID(id);
+            Product product = store.products.all.First(p => Store.Listed(p.definition.id) == key);
             product.hasReceipt = true;
             store.listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = product });
         }
@@ -161,11 +162,16 @@ namespace UnityEngine.Purchasing
                 all = definitions.Select(d => new Product
                 {
                     definition = d,
-                    metadata = UnityPurchasing.catalog.GetValueOrDefault(d.id, new ProductMetadata(d.id, "", "")),
-                    availableToPurchase = UnityPurchasing.catalog.ContainsKey(d.id)
+                    metadata = Listed(d.id) is string key ? UnityPurchasing.catalog[key] : new ProductMetadata(d.id, "", ""),
+                    availableToPurchase = Listed(d.id) is not null
                 }).ToArray()
             };
         }
+
+        /// <summary>
+        /// The catalog key that the ID ends with, or null.
+        /// </summary>
+        internal static string Listed(string id) => UnityPurchasing.catalog.Keys.FirstOrDefault(k => id == k || id.EndsWith("." + k));
 
         public void InitiatePurchase(Product product)
         {

@@ -23,6 +23,10 @@ namespace UnityEngine
 
         internal Transform root => parentTransform is null ? this : parentTransform.root;
 
+        public int childCount => children.Count;
+
+        public Transform GetChild(int index) => children[index];
+
         public void SetParent(Transform p, bool worldPositionStays)
         {
             Vector3 oldPosition = position;
