@@ -166,6 +166,11 @@ public static class Program
             + " | at " + player.myTransform.position + " on " + (player.currentSegment ? player.currentSegment.segmentType.ToString() : "-")
             + " | " + (player.dead ? "dead: " + player.deathType : "alive")
             + " | open: " + string.Join(", ", windows.Where(w => w.Value.activeSelf).Select(w => w.Key));
+        status += " | sign: " + game.highScoreMesh.text.Split("  ||")[0];
+        if (game.gameOverScreen.gameObject.activeSelf)
+        {
+            status += " | game over: score " + game.ScoreGO.text + ", best " + game.BestScoreGO.text;
+        }
         if (shop.notificationText.gameObject.activeSelf)
         {
             status += " | note: " + shop.notificationText.GetComponent<Text>().text;

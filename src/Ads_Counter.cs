@@ -41,5 +41,15 @@ public class Ads_Counter : MonoBehaviour
 
 
     public void ShowAd() {
+        // Every few calls, as many as the count drawn, an ad is shown if one is ready.
+        adsCounter--;
+        if (adsCounter <= 0)
+        {
+            if (Advertisement.IsReady())
+            {
+                Advertisement.Show();
+            }
+            adsCounter = Random.Range(1, 5);
+        }
     }
 }

@@ -227,6 +227,14 @@ public class Game_Manager : MonoBehaviour
     public void GameOver() {
 
         gameOverScreen.gameObject.SetActive(true);
+        ScoreGO.text = pScore.ToString();
+        if (pScore > bestScore)
+        {
+            bestScore = pScore;
+            PlayerPrefs.SetInt("BestScore", bestScore);
+            PlayerPrefs.Save();
+        }
+        BestScoreGO.text = bestScore.ToString();
 
 
         if (Social.localUser.authenticated)
@@ -274,7 +282,7 @@ public class Game_Manager : MonoBehaviour
         currentCharacter.canInput = false;
 
         endGame = true;
-        GameOver();
+        StartCoroutine(GameOverScene());
 
     }
 

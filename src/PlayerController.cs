@@ -136,6 +136,7 @@ public class PlayerController : MonoBehaviour {
 	public void Kill(DeathType dT, GameObject killer = null)
 	{
 		if(dead) return;
+		dead = true;
 
 		deathType = dT;
 		// CarSide and TrainSide only play the death sound. TooSlow spawns the eagle instead of

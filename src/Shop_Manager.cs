@@ -407,6 +407,7 @@ public class Shop_Manager : MonoBehaviour, IStoreListener
 
     void UpdateBrainsCurrency()
     {
+        standardBrainsCount.text = string.Format("{0:0000}", Game_Manager.instance.bScore);
     }
 
     public void CloseStore()
