@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Advertisements;
 using UnityEngine.UI;
 
 public static class Program
@@ -166,7 +167,7 @@ public static class Program
             + " | at " + player.myTransform.position + " on " + (player.currentSegment ? player.currentSegment.segmentType.ToString() : "-")
             + " | " + (player.dead ? "dead: " + player.deathType : "alive")
             + " | open: " + string.Join(", ", windows.Where(w => w.Value.activeSelf).Select(w => w.Key));
-        status += " | sign: " + game.highScoreMesh.text.Split("  ||")[0];
+        status += " | sign: " + game.highScoreMesh.text.Split("  ||")[0] + " | ads shown: " + Advertisement.shown;
         if (game.gameOverScreen.gameObject.activeSelf)
         {
             status += " | game over: score " + game.ScoreGO.text + ", best " + game.BestScoreGO.text;

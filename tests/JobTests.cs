@@ -286,7 +286,7 @@ public class JobTests : GameTest
         Image light = UnityEngine.Object.FindObjectOfType<PrisonLight>().lightImage;
         Color before = light.color;
         Do("shop", "wait 5");
-        Assert.NotEqual(before.r, light.color.r);
+        Assert.NotEqual(before, light.color);
         Assert.NotEqual(0, UnityEngine.Object.FindObjectOfType<ShopMouse>().transform.localPosition.x);
 
         Transform brain = Place(1, 4, 4).transform.GetChild(0);

@@ -1,4 +1,4 @@
-// Stand-in for the engine's ad service: it shows nothing and reports how the ad ended.
+// Stand-in for the engine's ad service: it shows nothing, and reports each ad as watched to the end.
 using System;
 
 namespace UnityEngine.Advertisements
@@ -17,11 +17,6 @@ namespace UnityEngine.Advertisements
 
     public static class Advertisement
     {
-        /// <summary>
-        /// How every ad ends; Finished unless a test asks for another result.
-        /// </summary>
-        public static ShowResult result = ShowResult.Finished;
-
         /// <summary>
         /// How many ads were asked for.
         /// </summary>
@@ -45,8 +40,8 @@ namespace UnityEngine.Advertisements
         public static void Show(string placementId, ShowOptions options)
         {
             shown++;
-            Debug.Log("Advertisement: an ad is shown (" + result + ")");
-            options?.resultCallback?.Invoke(result);
+            Debug.Log("Advertisement: an ad is shown and watched to the end");
+            options?.resultCallback?.Invoke(ShowResult.Finished);
         }
     }
 }

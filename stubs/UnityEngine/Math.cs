@@ -84,10 +84,10 @@ namespace UnityEngine
 
     public struct Quaternion
     {
-        public float x;
-        public float y;
-        public float z;
-        public float w;
+        float x;
+        float y;
+        float z;
+        float w;
 
         Quaternion(float x, float y, float z, float w)
         {
@@ -199,10 +199,10 @@ namespace UnityEngine
 
     public struct Color
     {
-        public float r;
-        public float g;
-        public float b;
-        public float a;
+        float r;
+        float g;
+        float b;
+        float a;
 
         public Color(float r, float g, float b, float a = 1)
         {
@@ -213,7 +213,6 @@ namespace UnityEngine
         }
 
         public static Color black => new Color(0, 0, 0);
-        public static Color white => new Color(1, 1, 1);
         public static Color red => new Color(1, 0, 0);
         public static Color green => new Color(0, 1, 0);
         public static Color yellow => new Color(1, 0.92f, 0.016f);
