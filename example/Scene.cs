@@ -81,13 +81,13 @@ public static class Scene
     }
 
     /// <summary>
-    /// A prop: a box on its layer, with a Rigidbody where it moves.
+    /// A prop: a trigger box on its layer, with a Rigidbody where it moves.
     /// </summary>
-    static SegmentProp Prop(string name, SegmentProp.PropType type, int layer, Vector3 size, bool trigger)
+    static SegmentProp Prop(string name, SegmentProp.PropType type, int layer, Vector3 size)
     {
         GameObject go = Make(name);
         go.layer = layer;
-        Box(go, new Vector3(0, size.y / 2 - 0.5f, 0), size, trigger);
+        Box(go, new Vector3(0, size.y / 2 - 0.5f, 0), size, true);
         if (type != SegmentProp.PropType.Static)
         {
             go.AddComponent<Rigidbody>().useGravity = false;
@@ -141,13 +141,13 @@ public static class Scene
         // Prefabs.
         GameObject[] characters = { Character("ZombieClassic"), Character("ZombieBride"), Character("ZombieCat") };
 
-        SegmentProp tree = Prop("Tree", SegmentProp.PropType.Static, TreeLayer, new Vector3(1.6f, 2, 1.6f), false);
-        SegmentProp brain = Prop("Brain", SegmentProp.PropType.Static, BrainLayer, Vector3.one, true);
+        SegmentProp tree = Prop("Tree", SegmentProp.PropType.Static, TreeLayer, new Vector3(1.6f, 2, 1.6f));
+        SegmentProp brain = Prop("Brain", SegmentProp.PropType.Static, BrainLayer, Vector3.one);
         brain.isBrain = true;
         Make("BrainArt", brain.transform).AddComponent<Brain>();
-        SegmentProp car = Prop("Car", SegmentProp.PropType.Dynamic, CarLayer, new Vector3(1.6f, 1, 1.6f), true);
-        SegmentProp log = Prop("Log", SegmentProp.PropType.Dynamic, LogLayer, new Vector3(1.8f, 1, 1.6f), true);
-        SegmentProp train = Prop("Train", SegmentProp.PropType.Train, TrainLayer, new Vector3(8, 2, 1.6f), true);
+        SegmentProp car = Prop("Car", SegmentProp.PropType.Dynamic, CarLayer, new Vector3(1.6f, 1, 1.6f));
+        SegmentProp log = Prop("Log", SegmentProp.PropType.Dynamic, LogLayer, new Vector3(1.8f, 1, 1.6f));
+        SegmentProp train = Prop("Train", SegmentProp.PropType.Train, TrainLayer, new Vector3(8, 2, 1.6f));
         train.movementSpeed = 15;
 
         Segment start = Segment("Start", global::Segment.SegmentType.Start, 0, -1, tree);
