@@ -100,15 +100,16 @@ public static class Scene
     }
 
     /// <summary>
-    /// A segment: 18 wide and 10 long, its top face at y = 0.
+    /// A segment: 26 wide and 10 long, its top face at y = 0, so the track reaches past the
+    /// player's ±8 side limits.
     /// </summary>
     static Segment Segment(string name, Segment.SegmentType type, int layer, float density, params SegmentProp[] props)
     {
         GameObject go = Make(name);
         go.layer = layer;
         MeshRenderer art = go.AddComponent<MeshRenderer>();
-        art.localBounds = new Bounds(Vector3.zero, new Vector3(18, 1, 10));
-        Box(go, new Vector3(0, -0.5f, 0), new Vector3(18, 1, 10), false);
+        art.localBounds = new Bounds(Vector3.zero, new Vector3(26, 1, 10));
+        Box(go, new Vector3(0, -0.5f, 0), new Vector3(26, 1, 10), false);
         Segment segment = go.AddComponent<Segment>();
         segment.segmentType = type;
         segment.mRenderer = art;

@@ -39,6 +39,7 @@ public class RuleTests : GameTest
         float cameraX = Camera_Controller.instance.transform.position.x;
         Hop("swipe right");
         AssertAt(8, 1.8f);
+        Assert.Equal(1, Player.myTransform.localScale.y);
         Assert.Equal(cameraX, Camera_Controller.instance.transform.position.x);
         Assert.False(Player.dead);
     }
@@ -102,16 +103,26 @@ public class RuleTests : GameTest
     public void Death_CarriedOffOnALogPastTheSide()
     {
         Do("start");
-        SegmentProp log = Moving(Track("River"));
-        Player.onPlatform = true;
-        Player.myTransform.position = new Vector3(9.5f, 0, 0);
-        log.transform.position = log.endLaneX;
-        Do("wait 1");
+        Hop("tap");
+        Hop("tap");
+        SegmentProp[] logs = Track("River").propsObjects.Where(p => Mathf.Abs(p.transform.position.z - 6.1f) < 0.5f).ToArray();
+        Until(() => logs.Any(p => p.gameObject.activeSelf));
+        SegmentProp log = logs.First(p => p.gameObject.activeSelf);
+        foreach (SegmentProp other in logs)
+        {
+            other.gameObject.SetActive(other == log);
+        }
+        log.transform.position = new Vector3(0, 0, 6.1f);
+        log.skipTime = 1;
+        Hop("tap");
+        Assert.Same(log.transform, Player.myTransform.parent);
 
+        Until(() => Player.dead);
         Assert.False(log.gameObject.activeSelf);
         Assert.Equal(PlayerController.DeathType.Water, Player.deathType);
         Assert.False(Player.onPlatform);
-        Assert.Equal(-100, At.y);
+        Assert.Equal(-100, Player.myTransform.localPosition.y);
+        Assert.True(Game.gameOverScreen.gameObject.activeSelf);
     }
 
     [Fact]
