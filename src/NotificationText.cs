@@ -22,8 +22,8 @@ public class NotificationText : MonoBehaviour {
     }
     public void ShowNotification(string message, float time, MessageType messageType) {
         gameObject.SetActive(true);
-        // Each call runs its own timer; the first to expire hides the object, which also stops the
-        // rest.
+        // A new message stops the timer of the one before, so each message is shown its full time.
+        StopAllCoroutines();
         StartCoroutine(sN(message, time, messageType));
     }
     public IEnumerator sN(string message, float time, MessageType messageType) {

@@ -467,7 +467,6 @@ public class PlayerController : MonoBehaviour {
 			else if(go.layer == 4)
 			{
 
-				Game_Manager.instance.GameOver();
 				Kill(DeathType.Water);
 				//drown
 			}

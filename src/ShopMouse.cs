@@ -34,16 +34,18 @@ public class ShopMouse : MonoBehaviour {
 		moveSpeed = moveSpeed * -1;
 		rT.localScale = new Vector3(rT.localScale.x * -1, 1,1);
 
-		// If the flip heads further out beyond ±700, speed is reversed again so it moves back
-		// inward for 12 s.
+		// If the flip heads further out beyond ±700, speed and facing are reversed again so it
+		// moves inward for 12 s.
 		if (rT.localPosition.x > 700 && moveSpeed > 0)
 		{
 			moveSpeed = moveSpeed * -1;
+			rT.localScale = new Vector3(rT.localScale.x * -1, 1,1);
 			directionTime = 12;
 		}
 		if (rT.localPosition.x < -700 && moveSpeed < 0)
 		{
 			moveSpeed = moveSpeed * -1;
+			rT.localScale = new Vector3(rT.localScale.x * -1, 1,1);
 			directionTime = 12;
 		}
 	}
