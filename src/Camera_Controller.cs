@@ -105,9 +105,9 @@ public class Camera_Controller : MonoBehaviour {
 			}
 		}
 
-		// Each frame testShake is set, the shake restarts at strength 1 for 1 s. This replaces
-		// whatever Shake stored.
-		if (testShake)
+		// A frame with testShake set and no shake running starts one at strength 1 for 1 s, so a
+		// shake that Shake stored keeps its own strength and duration.
+		if (testShake && shakeDurationElapsed <= 0)
 		{
 			float strDur = 1;
 			shakeStrengthElapsed = strDur;
@@ -134,7 +134,7 @@ public class Camera_Controller : MonoBehaviour {
 					nextShakeTime = shakeFrequency;
 					// A new random offset is picked every shakeFrequency seconds, and the camera
 					// eases toward it.
-					shakeTo = originalPosition + new Vector3(UnityEngine.Random.Range(-1,1)*shakePower.x,UnityEngine.Random.Range(-1,1)*shakePower.y,UnityEngine.Random.Range(-1,1)*shakePower.z) * shakeStrengthElapsed;
+					shakeTo = originalPosition + new Vector3(UnityEngine.Random.Range(-1f,1f)*shakePower.x,UnityEngine.Random.Range(-1f,1f)*shakePower.y,UnityEngine.Random.Range(-1f,1f)*shakePower.z) * shakeStrengthElapsed;
 				}
 				cameraT.transform.localPosition = Vector3.Lerp(cameraT.transform.localPosition,shakeTo,Time.deltaTime*shakeLerp);
 
@@ -172,6 +172,7 @@ public class Camera_Controller : MonoBehaviour {
 		Texture2D captureImage = new Texture2D(captureWidth, captureHeight, TextureFormat.RGB24, false);
 		captureImage.ReadPixels(new Rect(0, 0, captureWidth, captureHeight),0,0);
 		byte[] PNG = captureImage.EncodeToPNG();
+		Destroy(captureImage);
 		
 		// The passed name is replaced by a timestamp name.
 		fileName = DateTime.Now.ToString("yyyyMMddhhmmss") + ".png";
@@ -206,9 +207,9 @@ public class Camera_Controller : MonoBehaviour {
 		intentObject.Call<AndroidJavaObject>("setAction", intentClass.GetStatic<string>("ACTION_SEND"));
 		
 		AndroidJavaClass uriClass = new AndroidJavaClass("android.net.Uri");
-		AndroidJavaObject uriObject = uriClass.CallStatic<AndroidJavaObject>("parse", filePath);
+		AndroidJavaObject uriObject = uriClass.CallStatic<AndroidJavaObject>("parse", "file://" + filePath);
 		intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_STREAM"), uriObject);
-		intentObject.Call<AndroidJavaObject>("setType", "image/jpeg");
+		intentObject.Call<AndroidJavaObject>("setType", "image/png");
 		
 		AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 		AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");

@@ -68,8 +68,5 @@ public class CollisionChecker : MonoBehaviour
 
         UIBrain.localScale = new Vector3(1,1,1);
         brain.SetActive(false);
-
-        // This stops every coroutine on this component, including other pickups still in flight.
-        StopAllCoroutines();
     }
 }

@@ -82,9 +82,9 @@ public class Segment : MonoBehaviour
 
 		for (int x = 0; x < Mathf.RoundToInt(sD.width); x++)
 		{
-			for (int y = 0; y < (int)sD.lenght; y++)
+			for (int y = 0; y < Mathf.RoundToInt(sD.lenght); y++)
 			{
-				Vector3 _worldPoint = sD.anchors.top + new Vector3(sD.anchors.left.x + 1 + x * 2, 0, -y * 2 - 1);
+				Vector3 _worldPoint = sD.anchors.top + new Vector3(-sD.width + 1 + x * 2, 0, -y * 2 - 1);
 
 				bool _walkable = !Physics.CheckSphere(_worldPoint, 1, unwalkableMask);
 
@@ -405,7 +405,7 @@ public class Segment : MonoBehaviour
 			for (int lenght = 2; lenght < (int)sD.lenght-2; lenght++)
 			{
 				Vector3 _pos;
-				_pos = sD.anchors.top + new Vector3(sD.anchors.left.x + 0.9f + width * 2 , 0, -lenght * 2 - 0.9f);
+				_pos = sD.anchors.top + new Vector3(-sD.width + 0.9f + width * 2 , 0, -lenght * 2 - 0.9f);
 
 				_position.Add(_pos);
 			}
@@ -427,7 +427,7 @@ public class Segment : MonoBehaviour
 					if (lenght < sD.lenght)
 					{
 						Vector3 _pos;
-						_pos = sD.anchors.top + new Vector3(sD.anchors.left.x + 0.9f + width * 2, 0, -lenght * 2 - 0.9f);
+						_pos = sD.anchors.top + new Vector3(-sD.width + 0.9f + width * 2, 0, -lenght * 2 - 0.9f);
 
 						_position.Add(_pos);
 					}
@@ -444,7 +444,7 @@ public class Segment : MonoBehaviour
 			for (int lenght = 0; lenght <(int)sD.lenght; lenght++)
 			{
 				Vector3 _pos;
-				_pos = sD.anchors.top + new Vector3(sD.anchors.left.x  + 0.9f + width * 2, 0, -lenght * 2 - 0.9f);
+				_pos = sD.anchors.top + new Vector3(-sD.width  + 0.9f + width * 2, 0, -lenght * 2 - 0.9f);
 
 				_position.Add(_pos);
 			}
@@ -470,7 +470,7 @@ public class Segment : MonoBehaviour
 							if (lenght < sD.lenght)
 							{
 								Vector3 _pos;
-								_pos = sD.anchors.top + new Vector3(sD.anchors.left.x + 0.9f + width * 2, 0, -lenght * 2 - 0.9f);
+								_pos = sD.anchors.top + new Vector3(-sD.width + 0.9f + width * 2, 0, -lenght * 2 - 0.9f);
 
 								_position.Add(_pos);
 							}

@@ -168,14 +168,16 @@ public class JobTests : GameTest
     public void Brains_PickUpCountsWithTheMultiplierUntilItRunsOut()
     {
         Do("start");
-        Place(1, 0, 2);
+        SegmentProp brain = Place(1, 0, 2), beside = Place(1, 0.5f, 2);
         Hop("tap");
-        Assert.Equal("0001", Game.brainText.text);
+        Assert.Equal("0002", Game.brainText.text);
+        Assert.False(brain.gameObject.activeSelf);
+        Assert.False(beside.gameObject.activeSelf);
 
         Items_Manager.instance.ActivateBrainMultipler(1, 3);
         Place(1, 0, 4);
         Hop("tap");
-        Assert.Equal("0004", Game.brainText.text);
+        Assert.Equal("0005", Game.brainText.text);
         Do("wait 30");
         Assert.Equal(1, Items_Manager.instance.currentBrainMultipler);
     }
@@ -233,7 +235,7 @@ public class JobTests : GameTest
         Assert.True(Game.gameOverScreen.gameObject.activeSelf);
         Assert.False(Game.shareWindow.activeSelf);
         Assert.True(Game.shopButton.gameObject.activeSelf);
-        Assert.Contains(pngs[0], AndroidJavaObject.startedActivity.ToString());
+        Assert.Contains("parse(file://" + pngs[0] + ")", AndroidJavaObject.startedActivity.ToString());
     }
 
     [Fact]
@@ -301,8 +303,8 @@ public class JobTests : GameTest
 
         Transform view = Camera_Controller.instance.cameraT.transform;
         Vector3 rest = view.localPosition;
-        Camera_Controller.instance.Shake(1, 1);
-        Until(() => view.localPosition != rest);
+        Camera_Controller.instance.Shake(30, 1);
+        Until(() => (view.localPosition - rest).sqrMagnitude > 4);
     }
 
     [Fact]

@@ -45,6 +45,21 @@ public class RuleTests : GameTest
     }
 
     [Fact]
+    public void Hop_GridCellsLieOnTheSegmentWhereverItStands()
+    {
+        Segment grass = Track("Grass");
+        grass.transform.position += new Vector3(4, 0, 0);
+        grass.mRenderer.localBounds = new Bounds(Vector3.zero, new Vector3(26, 1, 9.99999f));
+        grass.CreateGrid();
+
+        Node first = grass.endXNode(0), last = grass.startXNode(12);
+        Assert.Equal(4 - 12, first.worldPosition.x, 3);
+        Assert.Equal(4 + 12, last.worldPosition.x, 3);
+        Assert.Equal(grass.transform.position.z - 4, last.worldPosition.z, 3);
+        Assert.Equal(4 - 12.1f, grass.allSegmentPoints()[0].x, 3);
+    }
+
+    [Fact]
     public void Traffic_SlowerPropHoldsAFasterOneBehindIt()
     {
         Segment road = Track("Road");
