@@ -36,7 +36,7 @@ public class CharachterSelectionCamera: MonoBehaviour
             var prefabObject = Instantiate(
               Game_Manager.instance.characters[i],
               Vector3.zero,
-              Quaternion.identity) as GameObject;
+              Quaternion.identity);
             items.Add(prefabObject.GetComponent<PlayerController>());
             // Keyed by clone name; two prefabs sharing a name make Add throw.
             characters.Add(prefabObject.name, prefabObject.GetComponent<PlayerController>());

@@ -128,10 +128,10 @@ public class Game_Manager : MonoBehaviour
         Time.timeScale = 1.0f;
         // Effect copies are made once and parked at z = -100, out of sight, until they are moved
         // into place.
-        waterFXT = Instantiate(waterFX, new Vector3(0, 0, -100), Quaternion.identity) as ParticleSystem;
+        waterFXT = Instantiate(waterFX, new Vector3(0, 0, -100), Quaternion.identity);
         waterFXT.transform.eulerAngles = new Vector3(-90f, 0, 0);
 
-        bloodFXT = Instantiate(bloodFX, new Vector3(0, 0, -100), Quaternion.identity) as ParticleSystem;
+        bloodFXT = Instantiate(bloodFX, new Vector3(0, 0, -100), Quaternion.identity);
         bloodFXT.transform.eulerAngles = new Vector3(-90f, 0, 0);
 
         SpawnCharacter(PlayerPrefs.GetString("SelectedCharacter"));

@@ -235,7 +235,7 @@ public class Segment : MonoBehaviour
 								var _euler = new Vector3(0, staticPropsAngles[Random.Range(0, staticPropsAngles.Count)]);
 								var _rotation = Quaternion.Euler(_euler);
 
-								SegmentProp _prop = Instantiate(prop[Random.Range(0, prop.Length)], innerBlocks[i], _rotation) as SegmentProp;
+								SegmentProp _prop = Instantiate(prop[Random.Range(0, prop.Length)], innerBlocks[i], _rotation);
 								if (_prop.isBrain)
 								{
 									_prop.myTransform.eulerAngles = new Vector3(0, 0, 0);
@@ -255,7 +255,7 @@ public class Segment : MonoBehaviour
 					{
 						if (Random.Range(0, 100) <= propsDesnsity)
 						{
-							SegmentProp _prop = Instantiate(prop[Random.Range(0, prop.Length)], innerBlocks[i], Quaternion.identity) as SegmentProp;
+							SegmentProp _prop = Instantiate(prop[Random.Range(0, prop.Length)], innerBlocks[i], Quaternion.identity);
 							_prop.myTransform.parent = propHolder.transform;
 							propsObjects.Add(_prop);
 						}
@@ -273,7 +273,7 @@ public class Segment : MonoBehaviour
 					{
 					}
 					else { 
-						SegmentProp _train = Instantiate(prop[0], innerBlocks[0], Quaternion.identity) as SegmentProp;
+						SegmentProp _train = Instantiate(prop[0], innerBlocks[0], Quaternion.identity);
 						_train.myTransform.parent = propHolder.transform;
 						_train.warnSign = warnSign;
 						propsObjects.Add(_train);
@@ -357,7 +357,7 @@ public class Segment : MonoBehaviour
 								if (Random.Range(0, 100) <= propsDesnsity)
 								{
 									SegmentProp _primP = prop[Random.Range(0, prop.Length)];
-									SegmentProp _prop = Instantiate(_primP, _laneSegment[j], Quaternion.identity) as SegmentProp;
+									SegmentProp _prop = Instantiate(_primP, _laneSegment[j], Quaternion.identity);
 									_prop.mySegment = this.gameObject.GetComponent<Segment>();
 									_prop.myLane = _lane;
 

@@ -49,11 +49,11 @@ public class Segment_Controller : MonoBehaviour {
 
     //initializing the segments
     public void IntializeSegements(int n) {
-           Segment startSeg = Instantiate(startSegment, Vector3.zero, Quaternion.identity) as Segment;
+           Segment startSeg = Instantiate(startSegment, Vector3.zero, Quaternion.identity);
         intializedSegments.Add(startSeg);
         for (int i = 0; i < n; i++) {
             Segment nextSeg = segments[Random.Range(0, segments.Length)];
-            Segment newSegment = Instantiate(nextSeg, Vector3.zero, Quaternion.identity) as Segment;
+            Segment newSegment = Instantiate(nextSeg, Vector3.zero, Quaternion.identity);
             intializedSegments.Add(newSegment);
         }
 

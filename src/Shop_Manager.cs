@@ -241,7 +241,7 @@ public class Shop_Manager : MonoBehaviour, IStoreListener
         // they show the localized price.
         if (pT == ProductType.NonConsumable && name != "No Ads")
         {
-            GameObject newButton = Instantiate(itemButton, Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject newButton = Instantiate(itemButton, Vector3.zero, Quaternion.identity);
             newButton.transform.SetParent(listingWindow.transform, false);
             Item newItem = newButton.GetComponent<Item>();
 
@@ -257,7 +257,7 @@ public class Shop_Manager : MonoBehaviour, IStoreListener
             if (isOwned)
             {
                 newItem.priceText.text = "UNLOCKED";
-                (newItem.currencyImage).gameObject.SetActive(false);
+                newItem.currencyImage.gameObject.SetActive(false);
                
                 newItem.valuteText.text = string.Empty;
             }
@@ -279,7 +279,7 @@ public class Shop_Manager : MonoBehaviour, IStoreListener
 
         if (pT == ProductType.Consumable)
         {
-            GameObject newButton = Instantiate(itemButton, Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject newButton = Instantiate(itemButton, Vector3.zero, Quaternion.identity);
             // Consumable buttons always go into itemsListingWindow, whatever is passed as
             // listingWindow.
             newButton.transform.SetParent(itemsListingWindow.transform, false);
@@ -324,7 +324,7 @@ public class Shop_Manager : MonoBehaviour, IStoreListener
             {
                
                 item.priceText.text = "UNLOCKED";
-                (item.currencyImage).gameObject.SetActive(false);
+                item.currencyImage.gameObject.SetActive(false);
 
                 item.valuteText.text = string.Empty;
 
