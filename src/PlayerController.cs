@@ -351,11 +351,10 @@ public class PlayerController : MonoBehaviour {
 		bool moved = false;
 		bool up = false;
 		Vector3 scaleDown = new Vector3(myTransform.localScale.x,squeezeSize,myTransform.localScale.z);
-		Vector3 newPosition = new Vector3();
 		myTransform.localPosition = new Vector3(myTransform.localPosition.x,0,myTransform.localPosition.z);
 		lastPostion = myTransform.localPosition;
 		// x and z are rounded to whole units to stay on the grid. y is lifted by the jump height.
-		newPosition = new Vector3(Mathf.RoundToInt(movePos.worldPosition.x), movePos.worldPosition.y + (jH), Mathf.RoundToInt(movePos.worldPosition.z));
+		Vector3 newPosition = new Vector3(Mathf.RoundToInt(movePos.worldPosition.x), movePos.worldPosition.y + (jH), Mathf.RoundToInt(movePos.worldPosition.z));
 		do
 		{
 			if ((Input.touchCount > 0 && canInput) || (Input.GetMouseButton(0) && canInput)) 

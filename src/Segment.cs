@@ -356,8 +356,7 @@ public class Segment : MonoBehaviour
 							{
 								if (Random.Range(0, 100) <= propsDesnsity)
 								{
-									SegmentProp _primP = prop[Random.Range(0, prop.Length)];
-									SegmentProp _prop = Instantiate(_primP, _laneSegment[j], Quaternion.identity);
+									SegmentProp _prop = Instantiate(prop[Random.Range(0, prop.Length)], _laneSegment[j], Quaternion.identity);
 									_prop.mySegment = this.gameObject.GetComponent<Segment>();
 									_prop.myLane = _lane;
 
@@ -404,8 +403,7 @@ public class Segment : MonoBehaviour
 		{
 			for (int lenght = 2; lenght < (int)sD.lenght-2; lenght++)
 			{
-				Vector3 _pos;
-				_pos = sD.anchors.top + new Vector3(-sD.width + 0.9f + width * 2 , 0, -lenght * 2 - 0.9f);
+				Vector3 _pos = sD.anchors.top + new Vector3(-sD.width + 0.9f + width * 2 , 0, -lenght * 2 - 0.9f);
 
 				_position.Add(_pos);
 			}
@@ -426,8 +424,7 @@ public class Segment : MonoBehaviour
 				{
 					if (lenght < sD.lenght)
 					{
-						Vector3 _pos;
-						_pos = sD.anchors.top + new Vector3(-sD.width + 0.9f + width * 2, 0, -lenght * 2 - 0.9f);
+						Vector3 _pos = sD.anchors.top + new Vector3(-sD.width + 0.9f + width * 2, 0, -lenght * 2 - 0.9f);
 
 						_position.Add(_pos);
 					}
@@ -443,8 +440,7 @@ public class Segment : MonoBehaviour
 		{
 			for (int lenght = 0; lenght <(int)sD.lenght; lenght++)
 			{
-				Vector3 _pos;
-				_pos = sD.anchors.top + new Vector3(-sD.width  + 0.9f + width * 2, 0, -lenght * 2 - 0.9f);
+				Vector3 _pos = sD.anchors.top + new Vector3(-sD.width  + 0.9f + width * 2, 0, -lenght * 2 - 0.9f);
 
 				_position.Add(_pos);
 			}
@@ -469,8 +465,7 @@ public class Segment : MonoBehaviour
 						{
 							if (lenght < sD.lenght)
 							{
-								Vector3 _pos;
-								_pos = sD.anchors.top + new Vector3(-sD.width + 0.9f + width * 2, 0, -lenght * 2 - 0.9f);
+								Vector3 _pos = sD.anchors.top + new Vector3(-sD.width + 0.9f + width * 2, 0, -lenght * 2 - 0.9f);
 
 								_position.Add(_pos);
 							}

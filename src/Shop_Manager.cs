@@ -377,7 +377,7 @@ public class Shop_Manager : MonoBehaviour, IStoreListener
 
     public void SelectOwnedCharacter()
     {
-        PlayerController char1 = CharachterSelectionCamera.instance.SelectCharacter(selectedItemString);
+        CharachterSelectionCamera.instance.SelectCharacter(selectedItemString);
         Game_Manager.instance.Restart();
        
        
