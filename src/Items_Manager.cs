@@ -43,13 +43,13 @@ public class Items_Manager : MonoBehaviour
     }
 
     /// <summary>
-    /// T is in seconds and M is the multiplier, for example ActivateBrainMultipler(10, 2) gives 2x
-    /// for ten seconds, then back to 1x.
+    /// The duration is in seconds, for example ActivateBrainMultipler(10, 2) gives 2x for ten
+    /// seconds, then back to 1x.
     /// </summary>
-    public void ActivateBrainMultipler(float T, int M)
+    public void ActivateBrainMultipler(float duration, int multiplier)
     {
-        brainMultiplerStateTime = T;
-        brainMultipler = M;
+        brainMultiplerStateTime = duration;
+        brainMultipler = multiplier;
         brainMultiplerState = true;
 
     }

@@ -24,9 +24,9 @@ public class NotificationText : MonoBehaviour {
         gameObject.SetActive(true);
         // A new message stops the timer of the one before, so each message is shown its full time.
         StopAllCoroutines();
-        StartCoroutine(sN(message, time, messageType));
+        StartCoroutine(ShowNotificationC(message, time, messageType));
     }
-    public IEnumerator sN(string message, float time, MessageType messageType) {
+    public IEnumerator ShowNotificationC(string message, float time, MessageType messageType) {
         myText.text = message;
         switch (messageType) {
 

@@ -96,7 +96,7 @@ public class PlayerController : MonoBehaviour {
 			// blocks taps.
 			if (myTransform.position.y == 0 && canInput)
 			{
-				DebugMovement();
+				ReadInput();
 
 			}
 			
@@ -201,7 +201,7 @@ public class PlayerController : MonoBehaviour {
 		myTransform.localPosition = new Vector3(myTransform.localPosition.x,-100,myTransform.localPosition.z);
 	}
 
-	void DebugMovement()
+	void ReadInput()
 	{
 
 		// While held, the body squashes toward squeezeSize as a wind-up for the hop.
@@ -445,11 +445,11 @@ public class PlayerController : MonoBehaviour {
 	public bool checkPlatform()
 	{
 		RaycastHit hit;
-		Vector3 forward = myTransform.TransformDirection(Vector3.down);
+		Vector3 down = myTransform.TransformDirection(Vector3.down);
 		bool result = false;
 		// The ray is cast 5 units down. Layer 12 attaches the body to the prop, and layer 4 drowns
 		// it. Other hits clear onPlatform, while no hit leaves it unchanged.
-		if (Physics.Raycast(myTransform.position, forward,out hit, 5)) 
+		if (Physics.Raycast(myTransform.position, down,out hit, 5)) 
 		{
 			GameObject go = hit.collider.gameObject;
 			if(go.layer == 12)
